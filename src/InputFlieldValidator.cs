@@ -42,15 +42,15 @@ public class InputFlieldValidator : MonoBehaviour
             // validates.
             if (ExpectedValue1 != null && ExpectedValue1.Length != 0)
             {
-                // A mismatch resets to zero without checking whether the current character starts
-                // a new match, so partial overlaps like "HHUG" can miss.
+                // On a mismatch the count restarts at 1 when the current character starts a new
+                // match, so partial overlaps like "HHUG" are found.
                 if (ExpectedValue1[matching1] == TextValue[i])
                 {
                     matching1 += 1;
                 }
                 else
                 {
-                    matching1 = 0;
+                    matching1 = ExpectedValue1[0] == TextValue[i] ? 1 : 0;
                 }
             }
             if (ExpectedValue2 != null && ExpectedValue2.Length != 0)
@@ -61,7 +61,7 @@ public class InputFlieldValidator : MonoBehaviour
                 }
                 else
                 {
-                    matching2 = 0;
+                    matching2 = ExpectedValue2[0] == TextValue[i] ? 1 : 0;
                 }
             }
             if (ExpectedValue3 != null && ExpectedValue3.Length != 0)
@@ -72,7 +72,7 @@ public class InputFlieldValidator : MonoBehaviour
                 }
                 else
                 {
-                    matching3 = 0;
+                    matching3 = ExpectedValue3[0] == TextValue[i] ? 1 : 0;
                 }
             }
             // Returns as soon as any expected word appears in the input, so extra letters around

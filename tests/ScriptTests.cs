@@ -147,6 +147,14 @@ public class ScriptTests
     }
 
     [Fact]
+    public void AWordRightAfterAFalseStartShowsTheCorrectPrompt()
+    {
+        var validator = Prompt("HUG");
+        Type(KeyCode.Tab, KeyCode.H, KeyCode.H, KeyCode.U, KeyCode.G, KeyCode.Return);
+        Assert.True(validator.CorrectPrompt.enabled);
+    }
+
+    [Fact]
     public void BackspaceEditsTheText()
     {
         var validator = Prompt("HUG");
