@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None,
         Backspace,
         Tab,
         Return,
