@@ -51,7 +51,7 @@ namespace UnityEngine
             var component = new T();
             component.gameObject = this;
             _Components.Add(component);
-            Engine.Add(component);
+            Engine.components.Add(component);
             return component;
         }
 

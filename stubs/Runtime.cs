@@ -106,11 +106,6 @@ namespace UnityEngine
     {
         internal static List<Component> components = new List<Component>();
 
-        internal static void Add(Component component)
-        {
-            components.Add(component);
-        }
-
         // Empties the scene, as loading a new one does.
         public static void Clear()
         {
