@@ -1,10 +1,6 @@
 // Stand-in for the Unity engine, which can't be had here: the vector and math types that the scripts call.
 using System;
 
-namespace Unity
-{
-}
-
 namespace UnityEngine
 {
     public struct Vector2
