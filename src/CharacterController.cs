@@ -118,7 +118,6 @@ public class CharacterController : MonoBehaviour
         // found this frame.
         updateForces();
         var position = player.transform.position;
-        Vector2 ModelPosition = new Vector2(position.x, position.y);
         Vector2 LeftPosition = new Vector2(position.x - 0.4f, position.y);
         Vector2 RightPosition = new Vector2(position.x + 0.4f, position.y);
         Vector2 TopPosition = new Vector2(position.x, position.y - 0.2f);
@@ -127,7 +126,6 @@ public class CharacterController : MonoBehaviour
         Vector2 UpDirection = new Vector2(0.0f, 1.0f);
         Vector2 LeftDirection = new Vector2(-1.0f, 0.0f);
         Vector2 RightDirection = new Vector2(1.0f, 0.0f);
-        Vector2 RightDiagonalDirection = new Vector2(1.0f, 1.0f);
         // Ground state is recomputed each frame, while ceiling and wall flags are only ever set to
         // true here.
         _OnGround = false;
