@@ -120,8 +120,8 @@ public class CharacterController : MonoBehaviour
         var position = player.transform.position;
         Vector2 LeftPosition = new Vector2(position.x - 0.4f, position.y);
         Vector2 RightPosition = new Vector2(position.x + 0.4f, position.y);
-        Vector2 TopPosition = new Vector2(position.x, position.y - 0.2f);
-        Vector2 BottomPosition = new Vector2(position.x, position.y + 0.4f);
+        Vector2 BottomPosition = new Vector2(position.x, position.y - 0.2f);
+        Vector2 TopPosition = new Vector2(position.x, position.y + 0.4f);
         Vector2 DownDirection = new Vector2(0.0f, -1.0f);
         Vector2 UpDirection = new Vector2(0.0f, 1.0f);
         Vector2 LeftDirection = new Vector2(-1.0f, 0.0f);
@@ -181,23 +181,12 @@ public class CharacterController : MonoBehaviour
                 _OnCeiling = true;
             }
         }
-        RaycastHit2D LeftRaycastHitTop = Physics2D.Raycast(TopPosition, LeftDirection, 2.0f, IgnoreLayers);
-        if (LeftRaycastHitTop.transform)
-        {
-            // Side checks compare pivots one unit apart on x, using two ray heights so both upper
-            // and lower parts of the body are tested.
-            float delta = LeftRaycastHitTop.transform.position.x + 1.0f - player.transform.position.x; 
-            if (delta > 0.0f)
-            {
-                player.transform.position += new Vector3(delta, 0.0f, 0.0f);
-                _Velocity.x = Mathf.Max(0.0f, _Velocity.x);
-                _OnLeft = true;
-            }
-        }
         RaycastHit2D LeftRaycastHitBottom = Physics2D.Raycast(BottomPosition, LeftDirection, 2.0f, IgnoreLayers);
         if (LeftRaycastHitBottom.transform)
         {
-            float delta = LeftRaycastHitBottom.transform.position.x + 1.0f - player.transform.position.x;
+            // Side checks compare pivots one unit apart on x, using two ray heights so both upper
+            // and lower parts of the body are tested.
+            float delta = LeftRaycastHitBottom.transform.position.x + 1.0f - player.transform.position.x; 
             if (delta > 0.0f)
             {
                 player.transform.position += new Vector3(delta, 0.0f, 0.0f);
@@ -205,10 +194,21 @@ public class CharacterController : MonoBehaviour
                 _OnLeft = true;
             }
         }
-        RaycastHit2D RightRaycastHitTop = Physics2D.Raycast(TopPosition, RightDirection, 2.0f, IgnoreLayers);
-        if (RightRaycastHitTop.transform)
+        RaycastHit2D LeftRaycastHitTop = Physics2D.Raycast(TopPosition, LeftDirection, 2.0f, IgnoreLayers);
+        if (LeftRaycastHitTop.transform)
         {
-            float delta = RightRaycastHitTop.transform.position.x - 1.0f - player.transform.position.x;
+            float delta = LeftRaycastHitTop.transform.position.x + 1.0f - player.transform.position.x;
+            if (delta > 0.0f)
+            {
+                player.transform.position += new Vector3(delta, 0.0f, 0.0f);
+                _Velocity.x = Mathf.Max(0.0f, _Velocity.x);
+                _OnLeft = true;
+            }
+        }
+        RaycastHit2D RightRaycastHitBottom = Physics2D.Raycast(BottomPosition, RightDirection, 2.0f, IgnoreLayers);
+        if (RightRaycastHitBottom.transform)
+        {
+            float delta = RightRaycastHitBottom.transform.position.x - 1.0f - player.transform.position.x;
             if (delta < 0.0f)
             {
                 player.transform.position += new Vector3(delta, 0.0f, 0.0f);
@@ -216,10 +216,10 @@ public class CharacterController : MonoBehaviour
                 _OnRight = true;
             }
         }
-        RaycastHit2D RightRaycastHitBottom = Physics2D.Raycast(BottomPosition, RightDirection, 2.0f, IgnoreLayers);
-        if (RightRaycastHitBottom.transform)
+        RaycastHit2D RightRaycastHitTop = Physics2D.Raycast(TopPosition, RightDirection, 2.0f, IgnoreLayers);
+        if (RightRaycastHitTop.transform)
         {
-            float delta = RightRaycastHitBottom.transform.position.x - 1.0f - player.transform.position.x;
+            float delta = RightRaycastHitTop.transform.position.x - 1.0f - player.transform.position.x;
             if (delta < 0.0f)
             {
                 player.transform.position += new Vector3(delta, 0.0f, 0.0f);
