@@ -131,8 +131,8 @@ public class CharacterController : MonoBehaviour
         _OnGround = false;
 
         // Layer mask 1 restricts the rays to the Default layer.
-        int IgnoreLayers = 1; // DEFAULT LAYER
-        RaycastHit2D DownRaycastHitLeft = Physics2D.Raycast(LeftPosition, DownDirection, 2.0f, IgnoreLayers);
+        int DefaultLayerMask = 1;
+        RaycastHit2D DownRaycastHitLeft = Physics2D.Raycast(LeftPosition, DownDirection, 2.0f, DefaultLayerMask);
         if (DownRaycastHitLeft.transform)
         {
             // Snaps the player to one unit above the hit object's pivot, assuming solid tiles
@@ -146,7 +146,7 @@ public class CharacterController : MonoBehaviour
                 _OnGround = true;
             }
         }
-        RaycastHit2D DownRaycastHitRight = Physics2D.Raycast(RightPosition, DownDirection, 2.0f, IgnoreLayers);
+        RaycastHit2D DownRaycastHitRight = Physics2D.Raycast(RightPosition, DownDirection, 2.0f, DefaultLayerMask);
         if (DownRaycastHitRight.transform)
         {
             float delta = DownRaycastHitRight.transform.position.y + 1.0f - player.transform.position.y;
@@ -157,7 +157,7 @@ public class CharacterController : MonoBehaviour
                 _OnGround = true;
             }
         }
-        RaycastHit2D UpRaycastHitLeft = Physics2D.Raycast(LeftPosition, UpDirection, 2.0f, IgnoreLayers);
+        RaycastHit2D UpRaycastHitLeft = Physics2D.Raycast(LeftPosition, UpDirection, 2.0f, DefaultLayerMask);
         if (UpRaycastHitLeft.transform)
         {
             // Mirror of the floor check: the player is kept one unit below the hit object's pivot
@@ -170,7 +170,7 @@ public class CharacterController : MonoBehaviour
                 _OnCeiling = true;
             }
         }
-        RaycastHit2D UpRaycastHitRight = Physics2D.Raycast(RightPosition, UpDirection, 2.0f, IgnoreLayers);
+        RaycastHit2D UpRaycastHitRight = Physics2D.Raycast(RightPosition, UpDirection, 2.0f, DefaultLayerMask);
         if (UpRaycastHitRight.transform)
         {
             float delta = UpRaycastHitRight.transform.position.y - 1.0f - player.transform.position.y;
@@ -181,7 +181,7 @@ public class CharacterController : MonoBehaviour
                 _OnCeiling = true;
             }
         }
-        RaycastHit2D LeftRaycastHitBottom = Physics2D.Raycast(BottomPosition, LeftDirection, 2.0f, IgnoreLayers);
+        RaycastHit2D LeftRaycastHitBottom = Physics2D.Raycast(BottomPosition, LeftDirection, 2.0f, DefaultLayerMask);
         if (LeftRaycastHitBottom.transform)
         {
             // Side checks compare pivots one unit apart on x, using two ray heights so both upper
@@ -194,7 +194,7 @@ public class CharacterController : MonoBehaviour
                 _OnLeft = true;
             }
         }
-        RaycastHit2D LeftRaycastHitTop = Physics2D.Raycast(TopPosition, LeftDirection, 2.0f, IgnoreLayers);
+        RaycastHit2D LeftRaycastHitTop = Physics2D.Raycast(TopPosition, LeftDirection, 2.0f, DefaultLayerMask);
         if (LeftRaycastHitTop.transform)
         {
             float delta = LeftRaycastHitTop.transform.position.x + 1.0f - player.transform.position.x;
@@ -205,7 +205,7 @@ public class CharacterController : MonoBehaviour
                 _OnLeft = true;
             }
         }
-        RaycastHit2D RightRaycastHitBottom = Physics2D.Raycast(BottomPosition, RightDirection, 2.0f, IgnoreLayers);
+        RaycastHit2D RightRaycastHitBottom = Physics2D.Raycast(BottomPosition, RightDirection, 2.0f, DefaultLayerMask);
         if (RightRaycastHitBottom.transform)
         {
             float delta = RightRaycastHitBottom.transform.position.x - 1.0f - player.transform.position.x;
@@ -216,7 +216,7 @@ public class CharacterController : MonoBehaviour
                 _OnRight = true;
             }
         }
-        RaycastHit2D RightRaycastHitTop = Physics2D.Raycast(TopPosition, RightDirection, 2.0f, IgnoreLayers);
+        RaycastHit2D RightRaycastHitTop = Physics2D.Raycast(TopPosition, RightDirection, 2.0f, DefaultLayerMask);
         if (RightRaycastHitTop.transform)
         {
             float delta = RightRaycastHitTop.transform.position.x - 1.0f - player.transform.position.x;
