@@ -30,7 +30,7 @@ public class CharacterController : MonoBehaviour
     private void updateForces()
     {
         FreezeControllsTimer = Mathf.Max(0.0f, FreezeControllsTimer - Time.deltaTime);
-        bool FreezeControllsKey = FreezeControllsTimer > 0.0f;
+        bool ControlsFrozen = FreezeControllsTimer > 0.0f;
         _Velocity.y -= Time.deltaTime * _Gravity;
         float HorizontalInput = Input.GetAxis("Horizontal");
         if (_OnGround)
@@ -41,7 +41,7 @@ public class CharacterController : MonoBehaviour
                 // 0.5, and it never drops below 0.01 per frame.
                 _Velocity.x *= Mathf.Max(1.0f - _GroundDampingX * Time.deltaTime, 0.01f);
             }
-            else if (!FreezeControllsKey)
+            else if (!ControlsFrozen)
             {
                 _Velocity.x += _GroundAccX * Time.deltaTime * HorizontalInput;
             }
@@ -52,7 +52,7 @@ public class CharacterController : MonoBehaviour
             // locked during an event.
             _Velocity.x += _AirAccX * Time.deltaTime * HorizontalInput;
         }
-        if (_OnGround && Input.GetKey(KeyCode.Space) && !FreezeControllsKey)
+        if (_OnGround && Input.GetKey(KeyCode.Space) && !ControlsFrozen)
         {
             _Velocity.y = _JumpSpeed;
         }
@@ -67,7 +67,7 @@ public class CharacterController : MonoBehaviour
         var animator = player.GetComponent<Animator>();
         // While frozen, the dance or hug trigger is set and the method returns, so no run or jump
         // trigger overrides it.
-        if (FreezeControllsKey)
+        if (ControlsFrozen)
         {
             if (IsDancing)
             {
