@@ -212,7 +212,7 @@ public class EventController : MonoBehaviour
         float ElephantDist = Vector2.Distance(player.transform.position, elephant.transform.position);
 
         // Run events
-        bool NothingElse = false;
+        bool AwaitingAnswer = false;
         // Both flags are cleared each frame, so prompts and smiles fade out unless something sets
         // them again below.
         questionActive = false;
@@ -224,16 +224,16 @@ public class EventController : MonoBehaviour
             validator.ExpectedValue1 = "DANCE";
             validator.ExpectedValue2 = "SING";
             validator.ExpectedValue3 = "DANCING";
-            NothingElse = true;
+            AwaitingAnswer = true;
             // isCorrect stays true for 2 s after a correct answer, but the solved flag stops any
             // later branch from reading it.
             if (validator.isCorrect)
             {
                 musiciansTimer = 6.0f;
                 musiciansSolved = true;
-                // Clearing NothingElse lets the expected words be wiped this same frame, so a
+                // Clearing AwaitingAnswer lets the expected words be wiped this same frame, so a
                 // lingering isCorrect can't solve another character.
-                NothingElse = false;
+                AwaitingAnswer = false;
             } 
             else
             {
@@ -247,12 +247,12 @@ public class EventController : MonoBehaviour
             validator.ExpectedValue1 = "HUG";
             validator.ExpectedValue2 = "CUDDLE";
             validator.ExpectedValue3 = "CARE";
-            NothingElse = true;
+            AwaitingAnswer = true;
             if (validator.isCorrect)
             {
                 cryBabyTimer = 6.0f;
                 cryBabySolved = true;
-                NothingElse = false;
+                AwaitingAnswer = false;
             }
             else
             {
@@ -265,12 +265,12 @@ public class EventController : MonoBehaviour
             validator.ExpectedValue1 = "WATER";
             validator.ExpectedValue2 = "OPEN";
             validator.ExpectedValue3 = "TURN";
-            NothingElse = true;
+            AwaitingAnswer = true;
             if (validator.isCorrect)
             {
                 forestTimer = 6.0f;
                 forestSolved = true;
-                NothingElse = false;
+                AwaitingAnswer = false;
             }
             else
             {
@@ -283,12 +283,12 @@ public class EventController : MonoBehaviour
             validator.ExpectedValue1 = "HEAL";
             validator.ExpectedValue2 = "BANDAGE";
             validator.ExpectedValue3 = "CARE";
-            NothingElse = true;
+            AwaitingAnswer = true;
             if (validator.isCorrect)
             {
                 elephantTimer = 6.0f;
                 elephantSolved = true;
-                NothingElse = false;
+                AwaitingAnswer = false;
             }
             else
             {
@@ -316,7 +316,7 @@ public class EventController : MonoBehaviour
         }
 
         // Reset validator
-        if (!NothingElse)
+        if (!AwaitingAnswer)
         {
             validator.ExpectedValue1 = string.Empty;
             validator.ExpectedValue2 = string.Empty;
